@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Rotator : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class SosiskaCollider : MonoBehaviour
+{
+    public bool TopPart;
+    public static bool used;
+    public static bool TopLast;
+    public static bool IsPrikleeno = false;
+
+    /// <summary>
+    /// The flags are static and shared by all parts, so the first part to stick blocks the rest.
+    /// </summary>
+    private void OnCollisionEnter(Collision collision)
+    {
+        if (!IsPrikleeno)
+        {
+            // Freezes when the end that hit differs from the last one, or on the very first hit.
+            if ((TopPart && !TopLast) || (!TopPart && TopLast) || !used)
+            {
+                used = true;
+                Conrtoller.Instance.FreezeMain();
+                transform.GetComponent<Rigidbody>().isKinematic = true;
+                IsPrikleeno = true;
+            }
+            if (TopPart)
+            {
+                Conrtoller.Instance.JointsFromTop();
+                TopLast = true;
+            }
+            else
+            {
+                Conrtoller.Instance.JointsFromDown();
+                TopLast = false;
+            }
+        }
+    }
+}
