@@ -525,13 +525,13 @@ public class MenuController : MonoBehaviour
             if (gusenica)
             {
                 Dictionary<string, string> eventValues = new Dictionary<string, string>();
-                eventValues.Add("Donate Menu Open", "Open from menu NOADS");
+                eventValues.Add("Donate Menu Open", "Open from menu GUSENICA");
                 AppsFlyer.trackRichEvent("Donta open", eventValues);
             }
             else
             {
                 Dictionary<string, string> eventValues = new Dictionary<string, string>();
-                eventValues.Add("Donate Menu Open", "Open from menu GUSENICA");
+                eventValues.Add("Donate Menu Open", "Open from menu NOADS");
                 AppsFlyer.trackRichEvent("Donta open", eventValues);
             }
         }
