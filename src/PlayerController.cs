@@ -69,7 +69,7 @@ public class PlayerController : MonoBehaviour
                 }
                 heading = mouseEndPosition - mouseStartPosition;
                 distance = heading.magnitude;
-                direction = heading / distance;
+                direction = distance > 0 ? heading / distance : Vector3.zero;
                 Vector2 Direction = new Vector2(direction.x, direction.y);
                 Vector3 swapPower = Direction * (swipeLength * (swapsAwailable == 1 ? throwPower / 2 : throwPower));
                 // The force goes to the free end: the bottom, unless the bottom holds the joint.

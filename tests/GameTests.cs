@@ -98,6 +98,9 @@ public class GameTests
         Run("swipe 540 960 900 1300");
         Assert.Equal(0, player.swapsAwailable);
         Assert.Equal(new Vector3(10 * 275 * Time.fixedDeltaTime, 0, 0), bottom.velocity);
+        bottom.velocity = Vector3.zero;
+        Run("wait 0.2", "touch Top Platform", "swipe 540 960 540 960");
+        Assert.Equal(Vector3.zero, bottom.velocity);
     }
 
     [Fact]
