@@ -296,10 +296,10 @@ public class MenuController : MonoBehaviour
         Camera.main.transform.position = new Vector3(Camera.main.transform.position.x, 30, Camera.main.transform.position.z);
     }
     /// <summary>
-    /// Sets up the buttons for the previewed item. An unowned item shows its price with buy and ad
-    /// buttons, or donate for the last skin. The equipped item shows no action button, and any
-    /// other owned item shows select. An item counts as owned when its "Character"+index or
-    /// "Color"+index key is non-zero.
+    /// Sets up the buttons for the previewed item. An unowned skin shows its price with buy and ad
+    /// buttons, or donate for the last skin, and an unowned colour with buy alone. The equipped
+    /// item shows no action button, and any other owned item shows select. An item counts as owned
+    /// when its "Character"+index or "Color"+index key is non-zero.
     /// </summary>
     public void RefreshShop()
     {
@@ -369,6 +369,8 @@ public class MenuController : MonoBehaviour
         {
             shop_skins.interactable = true;
             shop_colors.interactable = false;
+            shop_openads.gameObject.SetActive(false);
+            shop_donate.gameObject.SetActive(false);
             if (selectedBg == 0)
             {
                 shop_prev.interactable = false;

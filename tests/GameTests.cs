@@ -245,7 +245,11 @@ public class GameTests
         Assert.False(Menu.shop_next.interactable);
         Assert.True(Menu.shop_donate.gameObject.activeSelf);
         Assert.False(Menu.shop_buy.gameObject.activeSelf || Menu.shop_select.gameObject.activeSelf || Menu.shop_openads.gameObject.activeSelf);
-        Run("click shop_prev", "click shop_buy");
+        Run("click shop_colors");
+        Assert.False(Menu.shop_donate.gameObject.activeSelf);
+        Run("click shop_skins", "click shop_prev", "click shop_colors");
+        Assert.False(Menu.shop_openads.gameObject.activeSelf);
+        Run("click shop_skins", "click shop_buy");
         Assert.Equal((200, 1, 1), (PlayerPrefs.GetInt("Moneys"), PlayerPrefs.GetInt("Character"), PlayerPrefs.GetInt("Character1")));
         Assert.False(Menu.shop_buy.gameObject.activeSelf || Menu.shop_select.gameObject.activeSelf);
         Run("click shop_colors", "click shop_next", "click shop_buy", "click shop_next", "click shop_buy");
