@@ -6,13 +6,12 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public float mass = 1;
 
         public void AddForce(Vector3 force)
         {
             if (!isKinematic)
             {
-                velocity += force / mass * Time.fixedDeltaTime;
+                velocity += force * Time.fixedDeltaTime;
             }
         }
     }
