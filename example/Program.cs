@@ -160,7 +160,7 @@ public static class Scene
         skateboard.tag = "skateboard";
         skateboard.AddComponent<Rigidbody>();
         Part(level.transform, "Wall", 85, 10).tag = "NotVelcro";
-        var sausage = Part(level.transform, "Sausage", 30, 30).AddComponent<Conrtoller>();
+        var sausage = Part(level.transform, "Sausage", 30, 30).AddComponent<Controller>();
         sausage.Parts = new[] { "SausageTop", "SausageMid", "SausageBottom" }.Select((name, i) =>
         {
             var part = Part(sausage.transform, name, 30, 35 - 5 * i);

@@ -18,18 +18,18 @@ public class SosiskaCollider : MonoBehaviour
             if ((TopPart && !TopLast) || (!TopPart && TopLast) || !used)
             {
                 used = true;
-                Conrtoller.Instance.FreezeMain();
+                Controller.Instance.FreezeMain();
                 transform.GetComponent<Rigidbody>().isKinematic = true;
                 IsPrikleeno = true;
             }
             if (TopPart)
             {
-                Conrtoller.Instance.JointsFromTop();
+                Controller.Instance.JointsFromTop();
                 TopLast = true;
             }
             else
             {
-                Conrtoller.Instance.JointsFromDown();
+                Controller.Instance.JointsFromDown();
                 TopLast = false;
             }
         }

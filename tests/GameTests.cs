@@ -137,7 +137,7 @@ public class GameTests
     {
         Load(0);
         Run("click play", "wait 1");
-        Conrtoller body = Conrtoller.Instance;
+        Controller body = Controller.Instance;
         body.Main.velocity = body.Main.angularVelocity = new Vector3(1, 2, 3);
         Run("touch SausageBottom Platform", "touch SausageTop Platform");
         Assert.Equal(Vector3.zero, body.Main.velocity);
@@ -148,7 +148,7 @@ public class GameTests
         Assert.Same(body.Parts[2], body.Parts[1].GetComponent<FixedJoint>().connectedBody);
         Assert.Null(body.Parts[2].GetComponent<FixedJoint>().connectedBody);
         Run("click ingame_skip", "touch SausageTop Platform");
-        Assert.True(Conrtoller.Instance.Parts[0].isKinematic);
+        Assert.True(Controller.Instance.Parts[0].isKinematic);
     }
 
     [Fact]

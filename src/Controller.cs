@@ -4,9 +4,9 @@ using UnityEngine;
 /// The jointed body whose ends carry SosiskaCollider. Parts run from top to bottom, each with a
 /// FixedJoint.
 /// </summary>
-public class Conrtoller : MonoBehaviour
+public class Controller : MonoBehaviour
 {
-    public static Conrtoller Instance;
+    public static Controller Instance;
     public Rigidbody Main;
     public Rigidbody[] Parts;
 
